@@ -13,12 +13,15 @@ public class InitDataGame : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-		// Sets default preferences on first run: level 1 and sound on.
+		// Sets default preferences on first run: level 1, sound on and a player id.
 		if(!PlayerPrefs.HasKey("level")){
 			PlayerPrefs.SetInt("level", 1);
 		}
 		if(Utils.isNullOrEmpty(PlayerPrefs.GetString("activeSound"))){
 			PlayerPrefs.SetString("activeSound", "true");
+		}
+		if(Utils.isNullOrEmpty(PlayerPrefs.GetString("GUID"))){
+			PlayerPrefs.SetString("GUID", System.Guid.NewGuid().ToString());
 		}
 		initGame();
 	}
