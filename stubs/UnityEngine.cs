@@ -328,7 +328,7 @@ namespace UnityEngine {
 
 		private static void Run(string method){
 			foreach(MonoBehaviour behaviour in Behaviours()){
-				if(started.Contains(behaviour) && behaviour.gameObject.activeInHierarchy && !behaviour.gameObject.destroyed){
+				if(started.Contains(behaviour) && behaviour.gameObject.activeInHierarchy){
 					Call(behaviour, method);
 				}
 			}
