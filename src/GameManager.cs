@@ -251,8 +251,9 @@ public class GameManager : MonoBehaviour {
 		finish = true;
 		winGame.SetActive(true);
 		int levelNext = level + 1;
-		// Progress is saved before the rank report, so a failed request doesn't lose the level.
-		PlayerPrefs.SetInt("level", levelNext);		
+		// Progress is saved before the rank report, so a failed request doesn't lose the level;
+		// past the table's last level, the last one is played again.
+		PlayerPrefs.SetInt("level", Mathf.Min(levelNext, gameData.Count));		
 		string url="http://scores.example/php/SniperBirds/UpdateRank.php";
 			 
 			WWWForm form = new WWWForm();

@@ -177,6 +177,10 @@ namespace UnityEngine {
 		public Ray ScreenPointToRay(Vector3 p){ return new Ray { origin = ScreenToWorldPoint(p) }; }
 	}
 
+	public static class Mathf {
+		public static int Min(int a, int b){ return Math.Min(a, b); }
+	}
+
 	public static class Screen {
 		public const int width = 960, height = 640;
 	}

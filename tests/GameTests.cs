@@ -274,6 +274,17 @@ public class GameTests {
 		Assert.Equal(2, PlayerPrefs.GetInt("level"));
 		Assert.Contains("sound feuDartifice", Engine.log);
 		Assert.Contains("request http://scores.example/php/SniperBirds/UpdateRank.php score=2&guid=" + PlayerPrefs.GetString("GUID"), Engine.log);
+
+		// The last level, won, is played again.
+		PlayerPrefs.SetInt("level", 500);
+		StartLevel();
+		for(int i = 0; i < 1010; i++){
+			Manager().upScore();
+		}
+		Engine.Wait(1);
+		Assert.Equal(500, PlayerPrefs.GetInt("level"));
+		StartLevel();
+		Assert.Equal("1010", Text("Birds_Text"));
 	}
 
 	[Fact]
