@@ -39,5 +39,7 @@ public class Bomb : MonoBehaviour {
 		GameObject tmp = (GameObject)Instantiate(Cylinder_Bombe, transform.position, Cylinder_Bombe.transform.rotation);
 		tmp.SetActive(true);
 		Destroy(gameObject);
+		// Destroy takes effect at the end of the frame; no further FixedUpdate may explode it again.
+		enabled = false;
 	}
 }

@@ -130,6 +130,7 @@ namespace UnityEngine {
 	}
 
 	public class Behaviour : Component {
+		public bool enabled = true;
 	}
 
 	public class MonoBehaviour : Behaviour {
@@ -332,7 +333,7 @@ namespace UnityEngine {
 
 		private static void Run(string method){
 			foreach(MonoBehaviour behaviour in Behaviours()){
-				if(started.Contains(behaviour) && behaviour.gameObject.activeInHierarchy){
+				if(started.Contains(behaviour) && behaviour.enabled && behaviour.gameObject.activeInHierarchy){
 					Call(behaviour, method);
 				}
 			}
