@@ -36,8 +36,8 @@ public class Bomb : MonoBehaviour {
 		audioManager.playBombExplosed();
 		Instantiate(FX_Bombe_Explosion, transform.position, transform.rotation);
 		// The explosion cylinder uses the prefab's own rotation rather than the bomb's.
-		GameObject tmp = (GameObject)Instantiate(Cylinder_Bombe, transform.position, Cylinder_Bombe.transform.rotation);
-		tmp.SetActive(true);
+		GameObject cylinder = (GameObject)Instantiate(Cylinder_Bombe, transform.position, Cylinder_Bombe.transform.rotation);
+		cylinder.SetActive(true);
 		Destroy(gameObject);
 		// Destroy takes effect at the end of the frame; no further FixedUpdate may explode it again.
 		enabled = false;

@@ -37,9 +37,9 @@ public class GameManager : MonoBehaviour {
 		
 		birdsToKilled = gameData[level].getBirds();
 		
-		tk2dTextMesh textMesh3 = GameObject.Find("Birds_Text").GetComponent<tk2dTextMesh>();
-		textMesh3.text = "" + birdsToKilled;
-		textMesh3.Commit();
+		tk2dTextMesh birdsMesh = GameObject.Find("Birds_Text").GetComponent<tk2dTextMesh>();
+		birdsMesh.text = "" + birdsToKilled;
+		birdsMesh.Commit();
         
         maxDeaths = gameData[level].getDeaths();
 
@@ -65,8 +65,8 @@ public class GameManager : MonoBehaviour {
     }
 	
 	private void createPiaf(GameObject creature){
-		GameObject tmp1 = (GameObject)Instantiate(creature, new Vector3(0f, 0f, Random.Range(0.5f,0.6f)), Quaternion.identity);
-        tmp1.SetActive(true);
+		GameObject newCreature = (GameObject)Instantiate(creature, new Vector3(0f, 0f, Random.Range(0.5f,0.6f)), Quaternion.identity);
+        newCreature.SetActive(true);
 	}
 	
     // Update is called once per frame
@@ -87,11 +87,11 @@ public class GameManager : MonoBehaviour {
         if(gameStarted && !isFinished() && !pauseActivated() && oneSplitSecondElapsed()){
 			int alea = Random.Range(0,100);
 			if(alea > 20 && GameObject.FindGameObjectsWithTag("Piaf").Length < maxPiafs) {
-				GameObject tmp = (GameObject)Instantiate(piaf, new Vector3(0f, 0f, 0f), Quaternion.identity);
-				tmp.SetActive(true);
+				GameObject newPiaf = (GameObject)Instantiate(piaf, new Vector3(0f, 0f, 0f), Quaternion.identity);
+				newPiaf.SetActive(true);
 			}else if(GameObject.FindGameObjectsWithTag("Death").Length < maxDeaths) {
-				GameObject tmp2 = (GameObject)Instantiate(death, new Vector3(0f, 0f, 0f), Quaternion.identity);
-				tmp2.SetActive(true);
+				GameObject newDeath = (GameObject)Instantiate(death, new Vector3(0f, 0f, 0f), Quaternion.identity);
+				newDeath.SetActive(true);
 			}
 
 			// alea 97 to 99 (3%) spawns a bomb if none exists; 94 to 96 spawns a fireball from a
@@ -142,9 +142,9 @@ public class GameManager : MonoBehaviour {
 	}
 	
 	private void updateBirdsKilled(){	
-		tk2dTextMesh textMesh2 = scoreText.GetComponent<tk2dTextMesh>();
-		textMesh2.text = "" + birdsKilled + "/" + birdsToKilled;
-		textMesh2.Commit();
+		tk2dTextMesh scoreMesh = scoreText.GetComponent<tk2dTextMesh>();
+		scoreMesh.text = "" + birdsKilled + "/" + birdsToKilled;
+		scoreMesh.Commit();
 	}
 	
 	public bool isFinished(){
@@ -220,9 +220,9 @@ public class GameManager : MonoBehaviour {
         {
             piaf.GetComponent<Bird>().speedUp(currentSpeed);
         }
-		foreach (GameObject deathe in GameObject.FindGameObjectsWithTag("Death"))
+		foreach (GameObject death in GameObject.FindGameObjectsWithTag("Death"))
         {
-            deathe.GetComponent<Death>().speedUp(currentSpeed);
+            death.GetComponent<Death>().speedUp(currentSpeed);
         }
 	}
 	
@@ -270,8 +270,8 @@ public class GameManager : MonoBehaviour {
 
     public void ClickBomb(){
         // currentBomb must still exist, since it is only set when a bomb spawns.
-        GameObject tmp2 = (GameObject)Instantiate(bombAnimated, new Vector3(currentBomb.transform.position.x, currentBomb.transform.position.y,currentBomb.transform.position.z), Quaternion.identity);
-        tmp2.SetActive(true);
+        GameObject animatedBomb = (GameObject)Instantiate(bombAnimated, currentBomb.transform.position, Quaternion.identity);
+        animatedBomb.SetActive(true);
        
         Destroy(currentBomb);
     }
