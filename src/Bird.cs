@@ -13,14 +13,14 @@ public class Bird : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-		int eV = Random.Range(-1,2);
+		int direction = Random.Range(-1,2);
 		gameManager = GameObject.Find("GameManager").GetComponent<GameManager>();
 		
-		if(eV == 0){
-			eV = 1;
+		if(direction == 0){
+			direction = 1;
 		}
-		SPEEDX = eV*gameData[PlayerPrefs.GetInt("level")].getBirdsSpeed();
-		SPEEDY = eV*gameData[PlayerPrefs.GetInt("level")].getBirdsSpeed();
+		SPEEDX = direction*gameData[PlayerPrefs.GetInt("level")].getBirdsSpeed();
+		SPEEDY = direction*gameData[PlayerPrefs.GetInt("level")].getBirdsSpeed();
 		Vector3 worldPosition = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height,0));
 		
 		minX = worldPosition.x * -1+size;

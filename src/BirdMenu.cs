@@ -8,14 +8,14 @@ public class BirdMenu : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		// Random.Range with ints excludes the upper bound, so eV is -1, 0 or 1; 0 is forced to 1
-		// so the bird never stands still.
-		int eV = Random.Range(-1,2);
-		if(eV == 0){
-			eV = 1;
+		// Random.Range with ints excludes the upper bound, so direction is -1, 0 or 1; 0 is forced
+		// to 1 so the bird never stands still.
+		int direction = Random.Range(-1,2);
+		if(direction == 0){
+			direction = 1;
 		}
-		SPEEDX = SPEED*eV;
-		SPEEDY = SPEED*eV;
+		SPEEDX = SPEED*direction;
+		SPEEDY = SPEED*direction;
 		Vector3 worldPosition = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height,0));
 		
 		// Bounds mirror the top-right world corner, assuming the camera is centred on the origin,

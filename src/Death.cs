@@ -18,17 +18,17 @@ public class Death : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-		// eV is -1 or 1, since 0 is mapped to 1, so the hazard starts on a diagonal.
-		int eV = Random.Range(-1,2);
+		// The direction is -1 or 1, since 0 is mapped to 1, so the hazard starts on a diagonal.
+		int direction = Random.Range(-1,2);
 		gameManager = GameObject.Find("GameManager").GetComponent<GameManager>();
 		
-		if(eV == 0){
-			eV = 1;
+		if(direction == 0){
+			direction = 1;
 		}
 		// Speed comes from the saved level, which must be a key from 1 to 500 or the lookup
 		// throws.
-		SPEEDX = eV*gameData[PlayerPrefs.GetInt("level")].getBirdsSpeed();
-		SPEEDY = eV*gameData[PlayerPrefs.GetInt("level")].getBirdsSpeed();
+		SPEEDX = direction*gameData[PlayerPrefs.GetInt("level")].getBirdsSpeed();
+		SPEEDY = direction*gameData[PlayerPrefs.GetInt("level")].getBirdsSpeed();
 		Vector3 worldPosition = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height,0));
 		
 		minX = worldPosition.x * -1+size;

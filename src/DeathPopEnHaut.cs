@@ -17,14 +17,14 @@ public class DeathPopEnHaut : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-		int eV = Random.Range(-1,2);
+		int direction = Random.Range(-1,2);
 		gameManager = GameObject.Find("GameManager").GetComponent<GameManager>();
 		
-		if(eV == 0){
-			eV = 1;
+		if(direction == 0){
+			direction = 1;
 		}
 		SPEED = Random.Range(SPEED_RANGE_LOW, SPEED_RANGE_HIGH);
-		SPEEDX = SPEED*eV*gameData[PlayerPrefs.GetInt("level")].getBirdsSpeed();
+		SPEEDX = SPEED*direction*gameData[PlayerPrefs.GetInt("level")].getBirdsSpeed();
 		// Vertical speed is always negative at first, so the hazard heads down; horizontal
 		// direction is random.
 		SPEEDY = SPEED*-1*gameData[PlayerPrefs.GetInt("level")].getBirdsSpeed();
