@@ -67,14 +67,14 @@ public class FireBall : MonoBehaviour {
 			transform.GetChild(0).gameObject.SetActive(false);
 			// Direction comes from the object name: a fireball on one edge travels toward the
 			// opposite edge.
-			string tag = Utils.getGameObjectName(this.name);
-			if(tag.Equals("FireballLeft")){
+			string objectName = Utils.getGameObjectName(this.name);
+			if(objectName.Equals("FireballLeft")){
 				goToRight();
-			}else if(tag.Equals("FireballRight")){
+			}else if(objectName.Equals("FireballRight")){
 				goToLeft();
-			}else if(tag.Equals("FireballTop")){
+			}else if(objectName.Equals("FireballTop")){
 				goToBottom();
-			}else if(tag.Equals("FireballBottom")){
+			}else if(objectName.Equals("FireballBottom")){
 				goToTop();
 			}
 		}

@@ -39,11 +39,11 @@ public class GameController : MonoBehaviour {
 		// The sound button may be absent in some scenes, hence the null check.
 		GameObject sound = GameObject.Find("Sound");
 		if(sound != null){
-			tk2dSprite spiteMesh = sound.GetComponent<tk2dSprite>();
+			tk2dSprite soundSprite = sound.GetComponent<tk2dSprite>();
 			if("true".Equals(PlayerPrefs.GetString("activeSound"))){
-				spiteMesh.SetSprite("boutton_sound_on");
+				soundSprite.SetSprite("boutton_sound_on");
 			}else if("false".Equals(PlayerPrefs.GetString("activeSound"))){
-				spiteMesh.SetSprite("boutton_sound_off");
+				soundSprite.SetSprite("boutton_sound_off");
 			}
 		}
 	}
