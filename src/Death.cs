@@ -59,10 +59,10 @@ public class Death : MonoBehaviour {
 			
 			transform.position = new Vector3(transform.position.x+SPEEDX, transform.position.y+SPEEDY, transform.position.z);
 		}else if(gameManager.pauseActivated()){
-			tk2dAnimatedSprite tk2dAnim = (tk2dAnimatedSprite)GetComponent("tk2dAnimatedSprite");
+			tk2dAnimatedSprite tk2dAnim = GetComponent<tk2dAnimatedSprite>();
 			tk2dAnim.Stop();
 		}else if(gameManager.isFinished()){
-			tk2dAnimatedSprite tk2dAnim = (tk2dAnimatedSprite)GetComponent("tk2dAnimatedSprite");
+			tk2dAnimatedSprite tk2dAnim = GetComponent<tk2dAnimatedSprite>();
 			tk2dAnim.Stop();
 		}
 	}

@@ -66,7 +66,6 @@ namespace UnityEngine {
 			return component;
 		}
 		public T GetComponent<T>() where T : Component { return components.OfType<T>().FirstOrDefault(); }
-		public Component GetComponent(string type){ return components.FirstOrDefault(c => c.GetType().Name == type); }
 
 		public void SendMessage(string methodName){
 			if(components.ToList().Count(c => Engine.Call(c, methodName)) == 0){
@@ -99,7 +98,6 @@ namespace UnityEngine {
 		public string tag { get { return gameObject.tag; } }
 		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
 		public T GetComponent<T>() where T : Component { return gameObject.GetComponent<T>(); }
-		public Component GetComponent(string type){ return gameObject.GetComponent(type); }
 
 		internal Component CopyTo(GameObject owner){
 			Component copy = (Component)MemberwiseClone();
